@@ -354,6 +354,9 @@ public class PlayerController : MonoBehaviour
         if(other.tag == "Coin" && !isDead)
         {
             playerAfterCoinParticles.Play();
+            gameManager.GoldenTearSound();
+            uiManager.pointsThisGame++;
+            Destroy(other.gameObject);
         }
     }
 
