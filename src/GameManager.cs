@@ -176,6 +176,7 @@ public class GameManager : MonoBehaviour
     void CallDestroyObstacles()
     {
         terrainController.DestroyObstacles();
+        terrainController.ResetTerrain();
     }
 
     public void GoldenTearSound()
