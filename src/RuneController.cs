@@ -115,11 +115,11 @@ public class RuneController : MonoBehaviour
 
     bool ChanceToSpawnARune()
     {
-        // Gives an int from 1 to 99. With 50, values 50-99 pass, 50 of 99. A higher setting means
-        // fewer spawns: 0 always passes, 100 never does.
+        // Gives an int from 1 to 99. With 50, values 1-50 pass, 50 of 99. A higher setting means
+        // more spawns: 0 never passes, 100 and above always do.
         int randomNumber = Random.Range(1, 100);
 
-        if(randomNumber >= chanceToSpawnRuneIfPossible)
+        if(randomNumber <= chanceToSpawnRuneIfPossible)
         {
             return true;
         }
