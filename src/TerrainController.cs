@@ -52,8 +52,8 @@ public class TerrainController : MonoBehaviour
     public List<GameObject> obstacleLevel3;
     public List<GameObject> obstacleLevel4;
     /// <summary>
-    /// This is the pool of spawned obstacles, oldest first. Relocation takes index 0 and appends to
-    /// the end, so the list order follows spawn order.
+    /// This is the pool of spawned obstacles, oldest first. Relocation moves the object it picks,
+    /// searching from index 0, to the end, so the list order follows placement order.
     /// </summary>
     [SerializeField] private List<GameObject> obstaclePrefabsList;
 
@@ -495,8 +495,8 @@ public class TerrainController : MonoBehaviour
         //Muda a posição do objeto da varialvel temporaria
         objectPooled.transform.localPosition = new Vector3(posX, posY, 0);
         objectPooled.SetActive(true);
-        // This always drops the front entry, whichever object was passed in.
-        obstaclePrefabsList.RemoveAt(0);
+        // Drops the object that was moved, whichever entry it was, and lists it again at the end.
+        obstaclePrefabsList.Remove(objectPooled);
         obstaclePrefabsList.Add(objectPooled);
 
     }
