@@ -28,6 +28,7 @@ public class GameManager : MonoBehaviour
 
     public bool restartOnce = false;
     public bool justOneStart = false;
+    float lastDistance;
     
     private void Start()
     {
@@ -65,20 +66,20 @@ public class GameManager : MonoBehaviour
         }
 
         
-        // Fires on every frame whose truncated distance equals the threshold exactly, so the
-        // report can repeat over several frames.
-        if ((int) uiManager.distance == 5000)
+        // Fires in the frame the distance passes each threshold, however large the frame's step.
+        if (lastDistance < 5000 && uiManager.distance >= 5000)
         {
             Achievement5000Steps();
         }
-        else if ((int) uiManager.distance == 10000)
+        else if (lastDistance < 10000 && uiManager.distance >= 10000)
         {
             Achievement10000Steps();
         }
-        else if ((int) uiManager.distance == 25000)
+        else if (lastDistance < 25000 && uiManager.distance >= 25000)
         {
             Achievement25000Steps();
         }
+        lastDistance = uiManager.distance;
     }
 
     // For sign in callback.
