@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using GameAnalyticsSDK;
 using GooglePlayGames;
 using UnityEngine;
 using Xunit;
@@ -8,6 +10,18 @@ using Xunit;
 /// </summary>
 public class JobTests
 {
+    [Fact]
+    public void Launch_SignsInKeepsTheScreenAwakePicksATrackAndShowsTodaysRunes()
+    {
+        Scene scene = Play.Launch(false, ("lastRuneDay", DateTime.Now.Day), ("lastRuneMonth", DateTime.Now.Month), ("obtainedRune2", 1));
+
+        Assert.True(PlayGamesPlatform.Instance.localUser.authenticated);
+        Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+        Assert.Contains(scene.gameManager.music.clip, scene.gameManager.musicTracks);
+        Assert.Equal(new[] { 0, 1, 0, 0 }, scene.runes.obtainedRunes);
+        Assert.Equal(new[] { "Menu", "Tutorial", "Rune2" }, scene.PanelsShown().ToArray());
+    }
+
     [Fact]
     public void StartButton_ResetsThePlayerInTheSavedSkinAndShowsTapToPlay()
     {
@@ -20,6 +34,7 @@ public class JobTests
         Assert.Equal(new Vector3(0, 7, 0), scene.player.transform.position);
         Assert.Equal("Skin3(Clone)", scene.player.transform.GetChild(0).name);
         Assert.Equal(new[] { "TapToPlay" }, scene.PanelsShown().ToArray());
+        Assert.True(scene.gameManager.music.isPlaying);
         Assert.True(scene.gameManager.music.volume >= 0.7f);
     }
 
@@ -61,14 +76,14 @@ public class JobTests
         Assert.Equal(0, scene.terrain.obstacleParent.transform.childCount);
         Assert.Equal(new Vector3(0, -6.35f, 0), scene.terrain.transform.position);
         Assert.Equal(0, scene.ui.distance);
+        Assert.True(Vector3.Distance(scene.cameraControl.menuPosition, scene.cameraControl.transform.position) < 1);
     }
 
     [Fact]
     public void DistanceAchievements_AreSentOnceAsTheDistancePassesEachThreshold()
     {
         Scene scene = Play.Returning();
-        Play.Begin(scene);
-        scene.terrain.stopObstacleCreation = true;
+        Play.Slide(scene);
         scene.player.transform.position = new Vector3(0, -2000, 0);
 
         foreach (float before in new[] { 4998f, 9998f, 24998f })
@@ -106,7 +121,141 @@ public class JobTests
         Assert.Empty(scene.PanelsShown());
         Assert.DoesNotContain(scene.tutorial.firstGroup.transform, Engine.FindAll<Transform>());
         Assert.Equal(5, Play.Pool(scene).Count);
-        Assert.NotNull(scene.terrain.obstacleParent.transform.RecursiveFindChild("Runa_00"));
+        Assert.NotNull(Play.Pool(scene)[1].transform.RecursiveFindChild("Runa_00"));
         Assert.Contains("progress 100 on ACHIEVEMENT_ID_PLACEHOLDER", PlayGamesPlatform.Instance.Sent);
+    }
+
+    [Fact]
+    public void PlayButton_StartsSlidingAndRowsUnlessTheTutorialShows()
+    {
+        foreach (bool tutorialDone in new[] { true, false })
+        {
+            Scene scene = tutorialDone ? Play.Returning() : Play.Launch();
+            Play.Begin(scene);
+            Play.Run(0.5f);
+
+            Assert.True(scene.player.isSlidingTime);
+            Assert.True(scene.player.transform.position.y < 7);
+            Assert.DoesNotContain("TapToPlay", scene.PanelsShown());
+            Assert.Equal(tutorialDone ? 5 : 0, Play.Pool(scene).Count);
+            Assert.Equal(!tutorialDone, Engine.FindAll<Transform>().Contains(scene.tutorial.firstGroup.transform));
+        }
+    }
+
+    [Fact]
+    public void Steering_TiltsTowardsThePointerPastTheDeadBandAndBigCurvesPlayTheSand()
+    {
+        Scene scene = Play.Returning();
+        Play.Slide(scene);
+        Engine.Pointer(560);
+        Play.Run(1f);
+        Assert.Equal(0, scene.player.transform.rotation.eulerAngles.z);
+
+        Engine.Pointer(810);
+        Play.Run(5f);
+        Assert.InRange(scene.player.transform.rotation.eulerAngles.z, 30f, 40f);
+        Assert.True(scene.player.transform.position.x > 1);
+        Assert.True(scene.gameManager.slideSound.isPlaying);
+        Assert.Equal(1, scene.gameManager.slideSound.volume);
+
+        Engine.Pointer(500);
+        Play.Run(0.1f);
+        Assert.True(scene.player.rightSandParticles.isPlaying);
+        Assert.Equal(-1, scene.player.transform.GetChild(0).GetChild(0).GetComponent<Animator>().GetInteger("Turning"));
+    }
+
+    [Fact]
+    public void Ground_SnapsUnderThePlayerAndTheDistanceGrowsOnScreen()
+    {
+        Scene scene = Play.Returning();
+        Play.Slide(scene);
+        Play.Run(5f);
+        scene.player.transform.position += new Vector3(40, 0, 0);
+        Play.Run(0.1f);
+
+        Vector3 apart = scene.terrain.transform.position - scene.player.transform.position;
+        Assert.InRange(apart.y, -16f, 16f);
+        Assert.InRange(apart.x, -16f, 16f);
+        Assert.True(scene.ui.distance > 20);
+        Assert.Equal(scene.player.speed, scene.player.GetComponent<ParticleController>().trail.velocityOverLifetime.y);
+        Assert.True(Vector3.Distance(scene.player.transform.position + scene.cameraControl.playOffset, scene.cameraControl.transform.position) < 1);
+        Assert.Equal(((int)scene.ui.distance).ToString(), scene.ui.distanceText.text);
+    }
+
+    [Fact]
+    public void Rune_TouchedIsCollectedShownAndSaved_AllFourOpenTheRewardPanelAtDeath()
+    {
+        Scene scene = Play.Returning(false, ("lastRuneDay", DateTime.Now.Day), ("lastRuneMonth", DateTime.Now.Month),
+            ("obtainedRune1", 1), ("obtainedRune2", 1), ("obtainedRune3", 1));
+        scene.runes.chanceToSpawnRuneIfPossible = 100;
+        Play.Begin(scene);
+        Play.Run(0.1f);
+
+        Play.Touch(scene, "Runa_03");
+        Assert.Equal(new[] { 1, 1, 1, 1 }, scene.runes.obtainedRunes);
+        Assert.True(scene.ui.uiRunes[3].activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("obtainedRune4"));
+        Assert.True(scene.runes.runeSound.isPlaying);
+        Assert.Equal(new[] { "progress 100 on ACHIEVEMENT_FIRST_RUNE_ID", "progress 100 on ACHIEVEMENT_ALL_RUNES_ID" }, PlayGamesPlatform.Instance.Sent);
+
+        Play.Touch(scene, "Rock");
+        Assert.Contains("RuneReward", scene.PanelsShown());
+        Assert.DoesNotContain("GameOver", scene.PanelsShown());
+        Assert.Equal(1, PlayerPrefs.GetInt("RuneRewardObtained"));
+        Assert.False(scene.runes.CheckForAllRunes());
+        Assert.False(scene.ui.showRunesPanel);
+    }
+
+    [Fact]
+    public void Death_EndsTheRunOnceWithTheGameOverPanelAPhraseAndTheCameraShake()
+    {
+        Scene scene = Play.Returning();
+        Play.Begin(scene);
+        Play.Run(0.1f);
+
+        Play.Touch(scene, "Rock");
+        Play.Touch(scene, "Rock");
+        Play.Run(1f);
+
+        Assert.True(scene.player.isDead);
+        Assert.False(scene.player.isSlidingTime);
+        Assert.True(scene.gameManager.deathSFX.isPlaying);
+        Assert.Equal(0, scene.gameManager.slideSound.volume);
+        Assert.Equal("GoldenTears=0", GameAnalytics.Events.Last());
+        Assert.Equal(1, scene.ui.gameOverNumber);
+        Assert.Equal(new[] { "GameOver" }, scene.PanelsShown().ToArray());
+        Assert.Contains(scene.ui.phraseText.text, scene.ui.phrases.phrases);
+        Assert.True(scene.cameraControl.cameraGameOver);
+    }
+
+    [Fact]
+    public void DeathTutorial_ShowsOnTheFirstDeathAndItsCloseButtonGoesOnToTheGameOverPanel()
+    {
+        Scene scene = Play.Launch(false, ("tutorialShown", 1));
+        Play.Begin(scene);
+        Play.Run(0.1f);
+
+        Play.Touch(scene, "Rock");
+        Assert.Equal(new[] { "DeathTutorial" }, scene.PanelsShown().ToArray());
+        Assert.Equal(1, PlayerPrefs.GetInt("secondTutorialShown"));
+
+        scene.tutorial.HideTutorialPanel();
+        Assert.Equal(new[] { "GameOver" }, scene.PanelsShown().ToArray());
+    }
+
+    [Fact]
+    public void RecursiveFindChild_FindsTheNearestMatchAndNeverTheRoot()
+    {
+        var root = new GameObject("RuneSlot");
+        var branch = new GameObject("Branch");
+        branch.transform.SetParent(root.transform);
+        var deep = new GameObject("RuneSlot");
+        deep.transform.SetParent(branch.transform);
+        var near = new GameObject("RuneSlot");
+        near.transform.SetParent(root.transform);
+
+        Assert.Same(near.transform, root.transform.RecursiveFindChild("RuneSlot"));
+        Assert.Same(deep.transform, branch.transform.RecursiveFindChild("RuneSlot"));
+        Assert.Null(near.transform.RecursiveFindChild("RuneSlot"));
     }
 }

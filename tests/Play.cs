@@ -43,6 +43,14 @@ public static class Play
         scene.gameManager.PlayerMovement();
     }
 
+    /// <summary>Begins a run on an open slope: its first row cleared and no more rows.</summary>
+    public static void Slide(Scene scene)
+    {
+        Begin(scene);
+        scene.terrain.stopObstacleCreation = true;
+        scene.terrain.DestroyObstacles();
+    }
+
     public static List<GameObject> Pool(Scene scene) => (List<GameObject>)Engine.Get(scene.terrain, "obstaclePrefabsList");
 
     /// <summary>Puts the player on the named object of the first row's middle group and runs a frame.</summary>
