@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Collections.Generic;
 using GooglePlayGames;
 using UnityEngine;
 
@@ -10,7 +9,6 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
-    const float FrameTime = 1f / 60f;
     const string Usage = "commands: press start|play|restart|tutorial, pointer X, tap, run SECONDS, state, quit";
 
     public static int Main(string[] args)
@@ -23,7 +21,7 @@ public static class Program
 
         int seed = args.Length > 1 && int.TryParse(args[1], out int s) ? s : Environment.TickCount;
         var scene = new Scene(args[0], seed, Array.IndexOf(args, "--offline") >= 0);
-        Engine.Frame(FrameTime);
+        Engine.Frame(Scene.FrameTime);
         Console.WriteLine(Usage);
 
         string line;
@@ -42,13 +40,9 @@ public static class Program
                 case "pointer" when float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float x):
                     Engine.Pointer(x);
                     break;
-                case "tap":
-                    Engine.Touch();
-                    Engine.Frame(FrameTime);
-                    break;
+                case "tap": Scene.Tap(); break;
                 case "run" when float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):
-                    for (int i = 0; i < (int)Math.Round(seconds / FrameTime); i++)
-                        Engine.Frame(FrameTime);
+                    Scene.Run(seconds);
                     break;
                 case "state": Console.WriteLine(State(scene)); break;
                 case "quit": return 0;
@@ -64,11 +58,10 @@ public static class Program
         Transform player = scene.player.transform;
         float tilt = player.rotation.eulerAngles.z;
         int runesHeld = Array.FindAll(scene.runes.obtainedRunes, r => r == 1).Length;
-        var pool = (List<GameObject>)Engine.Get(scene.terrain, "obstaclePrefabsList");
         return string.Format(CultureInfo.InvariantCulture,
             "time {0:F2} | player ({1:F2}, {2:F2}) tilt {3:F1} | distance {4} | golden tears {5} | high score {6} | sliding {7} | dead {8} | signed in {9} | panels [{10}] | runes {11}/4 | pool {12}",
             Time.time, player.position.x, player.position.y, tilt > 180 ? tilt - 360 : tilt, (int)scene.ui.distance,
             scene.ui.pointsThisGame, PlayerPrefs.GetInt("HighScore", 0), scene.player.isSlidingTime, scene.player.isDead,
-            PlayGamesPlatform.Instance.localUser.authenticated, string.Join(", ", scene.PanelsShown()), runesHeld, pool.Count);
+            PlayGamesPlatform.Instance.localUser.authenticated, string.Join(", ", scene.PanelsShown()), runesHeld, scene.Pool.Count);
     }
 }

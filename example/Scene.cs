@@ -18,6 +18,9 @@ public class Scene
     public CameraControl cameraControl;
     public readonly List<GameObject> panels = new List<GameObject>();
 
+    /// <summary>The host runs 60 frames a second.</summary>
+    public const float FrameTime = 1f / 60f;
+
     public Scene(string prefsFile, int seed = 0, bool offline = false)
     {
         Engine.Reset(prefsFile, seed);
@@ -127,6 +130,23 @@ public class Scene
         player.gameManager = gameManager;
         terrain.gameManager = gameManager;
     }
+
+    /// <summary>Runs the game for this many seconds of frames.</summary>
+    public static void Run(float seconds)
+    {
+        for (int i = 0; i < (int)System.Math.Round(seconds / FrameTime); i++)
+            Engine.Frame(FrameTime);
+    }
+
+    /// <summary>A touch, for one frame.</summary>
+    public static void Tap()
+    {
+        Engine.Touch();
+        Engine.Frame(FrameTime);
+    }
+
+    /// <summary>The terrain's pool of obstacle groups in the scene.</summary>
+    public List<GameObject> Pool => (List<GameObject>)Engine.Get(terrain, "obstaclePrefabsList");
 
     /// <summary>The names of the panels and messages on screen.</summary>
     public List<string> PanelsShown() => panels.FindAll(p => p.activeInHierarchy).ConvertAll(p => p.name);

@@ -29,7 +29,7 @@ public class JobTests
         scene.player.transform.position = new Vector3(4, -30, 0);
 
         scene.gameManager.StartGame();
-        Play.Run(3.5f);
+        Scene.Run(3.5f);
 
         Assert.Equal(new Vector3(0, 7, 0), scene.player.transform.position);
         Assert.Equal("Skin3(Clone)", scene.player.transform.GetChild(0).name);
@@ -43,15 +43,15 @@ public class JobTests
     {
         Scene scene = Play.Returning();
         Play.Begin(scene);
-        Play.Run(0.1f);
+        Scene.Run(0.1f);
 
         Play.Touch(scene, "GoldenTear");
-        Play.Run(0.1f);
+        Scene.Run(0.1f);
 
         Assert.Equal(1, scene.ui.pointsThisGame);
         Assert.True(scene.gameManager.coinSFX.isPlaying);
         Assert.Equal("1", scene.ui.goldenTearsText.text);
-        Assert.Equal(Play.Pool(scene).Count - 1, Play.Pool(scene).Count(g => g.transform.RecursiveFindChild("GoldenTear") != null));
+        Assert.Equal(scene.Pool.Count - 1, scene.Pool.Count(g => g.transform.RecursiveFindChild("GoldenTear") != null));
     }
 
     [Fact]
@@ -59,20 +59,20 @@ public class JobTests
     {
         Scene scene = Play.Returning();
         Play.Begin(scene);
-        Play.Run(0.1f);
+        Scene.Run(0.1f);
         Play.Touch(scene, "GoldenTear");
         Play.Touch(scene, "Rock");
-        Play.Run(5f);
+        Scene.Run(5f);
 
         scene.gameManager.RestartAfterGameOver();
-        Play.Run(1.9f);
-        Assert.NotEmpty(Play.Pool(scene));
-        Play.Run(0.2f);
+        Scene.Run(1.9f);
+        Assert.NotEmpty(scene.Pool);
+        Scene.Run(0.2f);
 
         Assert.Equal(1, PlayerPrefs.GetInt("HighScore"));
         Assert.Equal("New record!", scene.ui.recordText.text);
         Assert.Contains("Menu", scene.PanelsShown());
-        Assert.Empty(Play.Pool(scene));
+        Assert.Empty(scene.Pool);
         Assert.Equal(0, scene.terrain.obstacleParent.transform.childCount);
         Assert.Equal(new Vector3(0, -6.35f, 0), scene.terrain.transform.position);
         Assert.Equal(0, scene.ui.distance);
@@ -88,9 +88,9 @@ public class JobTests
 
         foreach (float before in new[] { 4998f, 9998f, 24998f })
         {
-            Play.Run(0.5f);
+            Scene.Run(0.5f);
             scene.ui.distance = before;
-            Play.Run(1f);
+            Scene.Run(1f);
         }
 
         Assert.Equal(new[] { "ACHIEVEMENT_5000_STEPS_ID", "ACHIEVEMENT_10000_STEPS_ID", "ACHIEVEMENT_25000_STEPS_ID" },
@@ -105,23 +105,23 @@ public class JobTests
 
         foreach (string message in new[] { "Message1", "Message2", "Message3" })
         {
-            Play.Run(4f);
+            Scene.Run(4f);
             float heldAt = scene.player.transform.position.y;
-            Play.Run(2f);
+            Scene.Run(2f);
             Assert.Contains(message, scene.PanelsShown());
             Assert.False(scene.player.isSlidingTime);
             Assert.Equal(heldAt, scene.player.transform.position.y);
-            Play.Tap();
+            Scene.Tap();
             Assert.DoesNotContain(message, scene.PanelsShown());
         }
-        Play.Run(0.1f);
+        Scene.Run(0.1f);
 
         Assert.True(scene.player.isSlidingTime);
         Assert.Equal(1, PlayerPrefs.GetInt("tutorialShown"));
         Assert.Empty(scene.PanelsShown());
         Assert.DoesNotContain(scene.tutorial.firstGroup.transform, Engine.FindAll<Transform>());
-        Assert.Equal(5, Play.Pool(scene).Count);
-        Assert.NotNull(Play.Pool(scene)[1].transform.RecursiveFindChild("Runa_00"));
+        Assert.Equal(5, scene.Pool.Count);
+        Assert.NotNull(scene.Pool[1].transform.RecursiveFindChild("Runa_00"));
         Assert.Contains("progress 100 on ACHIEVEMENT_ID_PLACEHOLDER", PlayGamesPlatform.Instance.Sent);
     }
 
@@ -132,12 +132,12 @@ public class JobTests
         {
             Scene scene = tutorialDone ? Play.Returning() : Play.Launch();
             Play.Begin(scene);
-            Play.Run(0.5f);
+            Scene.Run(0.5f);
 
             Assert.True(scene.player.isSlidingTime);
             Assert.True(scene.player.transform.position.y < 7);
             Assert.DoesNotContain("TapToPlay", scene.PanelsShown());
-            Assert.Equal(tutorialDone ? 5 : 0, Play.Pool(scene).Count);
+            Assert.Equal(tutorialDone ? 5 : 0, scene.Pool.Count);
             Assert.Equal(!tutorialDone, Engine.FindAll<Transform>().Contains(scene.tutorial.firstGroup.transform));
         }
     }
@@ -148,18 +148,18 @@ public class JobTests
         Scene scene = Play.Returning();
         Play.Slide(scene);
         Engine.Pointer(560);
-        Play.Run(1f);
+        Scene.Run(1f);
         Assert.Equal(0, scene.player.transform.rotation.eulerAngles.z);
 
         Engine.Pointer(810);
-        Play.Run(5f);
+        Scene.Run(5f);
         Assert.InRange(scene.player.transform.rotation.eulerAngles.z, 30f, 40f);
         Assert.True(scene.player.transform.position.x > 1);
         Assert.True(scene.gameManager.slideSound.isPlaying);
         Assert.Equal(1, scene.gameManager.slideSound.volume);
 
         Engine.Pointer(500);
-        Play.Run(0.1f);
+        Scene.Run(0.1f);
         Assert.True(scene.player.rightSandParticles.isPlaying);
         Assert.Equal(-1, scene.player.transform.GetChild(0).GetChild(0).GetComponent<Animator>().GetInteger("Turning"));
     }
@@ -169,9 +169,9 @@ public class JobTests
     {
         Scene scene = Play.Returning();
         Play.Slide(scene);
-        Play.Run(5f);
+        Scene.Run(5f);
         scene.player.transform.position += new Vector3(40, 0, 0);
-        Play.Run(0.1f);
+        Scene.Run(0.1f);
 
         Vector3 apart = scene.terrain.transform.position - scene.player.transform.position;
         Assert.InRange(apart.y, -16f, 16f);
@@ -189,7 +189,7 @@ public class JobTests
             ("obtainedRune1", 1), ("obtainedRune2", 1), ("obtainedRune3", 1));
         scene.runes.chanceToSpawnRuneIfPossible = 100;
         Play.Begin(scene);
-        Play.Run(0.1f);
+        Scene.Run(0.1f);
 
         Play.Touch(scene, "Runa_03");
         Assert.Equal(new[] { 1, 1, 1, 1 }, scene.runes.obtainedRunes);
@@ -211,11 +211,11 @@ public class JobTests
     {
         Scene scene = Play.Returning();
         Play.Begin(scene);
-        Play.Run(0.1f);
+        Scene.Run(0.1f);
 
         Play.Touch(scene, "Rock");
         Play.Touch(scene, "Rock");
-        Play.Run(1f);
+        Scene.Run(1f);
 
         Assert.True(scene.player.isDead);
         Assert.False(scene.player.isSlidingTime);
@@ -233,7 +233,7 @@ public class JobTests
     {
         Scene scene = Play.Launch(false, ("tutorialShown", 1));
         Play.Begin(scene);
-        Play.Run(0.1f);
+        Scene.Run(0.1f);
 
         Play.Touch(scene, "Rock");
         Assert.Equal(new[] { "DeathTutorial" }, scene.PanelsShown().ToArray());

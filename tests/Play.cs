@@ -10,31 +10,18 @@ using Xunit;
 /// </summary>
 public static class Play
 {
-    public const float FrameTime = 1f / 60f;
-
     /// <summary>Launches the scene on a new saved-data file holding these values.</summary>
     public static Scene Launch(bool offline = false, params (string key, int value)[] saved)
     {
         var scene = new Scene(Path.GetTempFileName(), 1, offline);
         foreach (var (key, value) in saved) PlayerPrefs.SetInt(key, value);
-        Engine.Frame(FrameTime);
+        Engine.Frame(Scene.FrameTime);
         return scene;
     }
 
     /// <summary>A player who has seen both tutorials.</summary>
     public static Scene Returning(bool offline = false, params (string key, int value)[] saved) =>
         Launch(offline, new List<(string, int)>(saved) { ("tutorialShown", 1), ("secondTutorialShown", 1) }.ToArray());
-
-    public static void Run(float seconds)
-    {
-        for (int i = 0; i < (int)System.Math.Round(seconds / FrameTime); i++) Engine.Frame(FrameTime);
-    }
-
-    public static void Tap()
-    {
-        Engine.Touch();
-        Engine.Frame(FrameTime);
-    }
 
     /// <summary>The start button, then the tap-to-play panel.</summary>
     public static void Begin(Scene scene)
@@ -51,13 +38,11 @@ public static class Play
         scene.terrain.DestroyObstacles();
     }
 
-    public static List<GameObject> Pool(Scene scene) => (List<GameObject>)Engine.Get(scene.terrain, "obstaclePrefabsList");
-
     /// <summary>Puts the player on the named object of the first row's middle group and runs a frame.</summary>
     public static void Touch(Scene scene, string name)
     {
         Transform target = scene.terrain.obstacleParent.transform.RecursiveFindChild(name);
         scene.player.transform.position = target.position;
-        Engine.Frame(FrameTime);
+        Engine.Frame(Scene.FrameTime);
     }
 }

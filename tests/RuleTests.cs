@@ -24,7 +24,7 @@ public class RuleTests
             scene.terrain.CreateObstacle();
         }
 
-        List<GameObject> pool = Play.Pool(scene);
+        List<GameObject> pool = scene.Pool;
         Assert.Equal(10, pool.Count);
         Assert.Equal(10, pool.Distinct().Count());
         Assert.Equal(10, scene.terrain.obstacleParent.transform.childCount);
@@ -41,13 +41,13 @@ public class RuleTests
         foreach (var (distance, levels) in bands)
         {
             scene.ui.distance = distance;
-            int before = Play.Pool(scene).Count;
+            int before = scene.Pool.Count;
             for (int row = 0; row < 8; row++)
             {
                 scene.terrain.CreateObstacle();
             }
 
-            List<GameObject> added = Play.Pool(scene).Skip(before).ToList();
+            List<GameObject> added = scene.Pool.Skip(before).ToList();
             Assert.Equal(levels, string.Concat(added.Select(g => g.name[5]).Distinct().OrderBy(c => c)));
             Assert.Equal(new float[] { -13, -3, 7, 17, 27 }, added.Take(5).Select(g => g.transform.position.x));
             Assert.All(added.Take(5), g => Assert.Equal(-80, g.transform.position.y));
@@ -80,18 +80,18 @@ public class RuleTests
         for (int death = 0; death < points.Length; death++)
         {
             Play.Begin(scene);
-            Play.Run(0.1f);
+            Scene.Run(0.1f);
             scene.ui.pointsThisGame = points[death];
             Play.Touch(scene, "Rock");
-            Play.Run(1.3f);
+            Scene.Run(1.3f);
             Assert.Equal(interstitials[death] - (death % 3 == 2 ? 1 : 0), Advertisement.Shown.Count - shownBefore);
-            Play.Run(0.2f);
+            Scene.Run(0.2f);
 
             Assert.Equal(interstitials[death], Advertisement.Shown.Count - shownBefore);
             Assert.Contains("GameOver", scene.PanelsShown());
             Assert.Equal(offered[death], scene.PanelsShown().Contains("RewardedAdOffer"));
             scene.gameManager.RestartAfterGameOver();
-            Play.Run(2.1f);
+            Scene.Run(2.1f);
         }
     }
 
@@ -124,10 +124,10 @@ public class RuleTests
             scene.player.rotationSpeed = 50;
             Play.Slide(scene);
             Engine.Pointer(1080);
-            Play.Run(3f);
+            Scene.Run(3f);
 
             Engine.Pointer(pointer);
-            Play.Run(0.25f);
+            Scene.Run(0.25f);
 
             Assert.InRange(scene.player.transform.rotation.eulerAngles.z, fastest, slowest);
         }
