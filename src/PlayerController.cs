@@ -313,8 +313,9 @@ public class PlayerController : MonoBehaviour
                 else if(uiManager.gameOverNumber % 2 == 1) // If gameOverNumber is odd, no rewarded ad
                 {
                     // The counter cycles 1 (standard), 2 (rewarded offer if 1-50 points), 3
-                    // (interstitial after 1.4 s), then resets to 0.
-                    if (uiManager.gameOverNumber == 3)  // Interstitial
+                    // (interstitial after 1.4 s), then resets to 0. Skipped deaths can carry it
+                    // past 3; the next odd count then shows the interstitial.
+                    if (uiManager.gameOverNumber >= 3)  // Interstitial
                     {
                         Invoke("PlayInter", 1.4f);
                         uiManager.GameOverStandard();

@@ -166,10 +166,11 @@ public class RuneController : MonoBehaviour
 
                 isAnyRuneInGame = false;
 
-                // Stamping today's date makes a same-day relaunch load progress instead of
-                // resetting it.
-                PlayerPrefs.SetInt("lastRuneDay", System.DateTime.Now.Day);
-                PlayerPrefs.SetInt("lastRuneMonth", System.DateTime.Now.Month);
+                // Stamping the mission's day makes a same-day relaunch load progress instead of
+                // resetting it. A day begins at 5:00, so earlier hours stamp the day before.
+                System.DateTime missionDay = System.DateTime.Now.AddHours(-5);
+                PlayerPrefs.SetInt("lastRuneDay", missionDay.Day);
+                PlayerPrefs.SetInt("lastRuneMonth", missionDay.Month);
 
                 break;
             }

@@ -169,9 +169,9 @@ public class TerrainController : MonoBehaviour
             else
                 instantiateRune = true;
 
-            // Below the cap, a fresh prefab is instantiated and added to the pool. Above it, an
+            // Below the cap, a fresh prefab is instantiated and added to the pool. At it, an
             // existing object is moved instead of being created.
-            if (obstaclePrefabsList.Count <= maxPrefabs)
+            if (obstaclePrefabsList.Count < maxPrefabs)
             {
                 obstacleInstantiate = CheckDifficulty(obstacleInstantiate, false);
 

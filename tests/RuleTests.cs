@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Ads;
 using GooglePlayGames;
@@ -25,9 +26,9 @@ public class RuleTests
         }
 
         List<GameObject> pool = scene.Pool;
-        Assert.Equal(10, pool.Count);
-        Assert.Equal(10, pool.Distinct().Count());
-        Assert.Equal(10, scene.terrain.obstacleParent.transform.childCount);
+        Assert.Equal(9, pool.Count);
+        Assert.Equal(9, pool.Distinct().Count());
+        Assert.Equal(9, scene.terrain.obstacleParent.transform.childCount);
     }
 
     [Fact]
@@ -69,6 +70,44 @@ public class RuleTests
     }
 
     [Fact]
+    public void Runes_CollectedBeforeFiveBelongToThePreviousDay()
+    {
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        int hour = DateTime.UtcNow.Hour, ahead = -12;
+        while ((hour + ahead + 24) % 24 > 3) ahead++;
+        try
+        {
+            ClockAhead(ahead);
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "tutorialShown=1\nsecondTutorialShown=1\nobtainedRune1=1\nobtainedRune2=1\nobtainedRune3=1\n");
+            var scene = new Scene(file, 1);
+            Engine.Frame(Scene.FrameTime);
+            scene.runes.chanceToSpawnRuneIfPossible = 100;
+            Play.Begin(scene);
+            Scene.Run(0.1f);
+            Play.Touch(scene, "Runa_03");
+            Assert.Equal(1, PlayerPrefs.GetInt("obtainedRune4"));
+
+            ClockAhead(ahead + 5 - (hour + ahead + 24) % 24);
+            scene = new Scene(file, 1);
+            Engine.Frame(Scene.FrameTime);
+            Assert.Equal(new[] { 0, 0, 0, 0 }, scene.runes.obtainedRunes);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+    }
+
+    /// <summary>Sets the local clock this many hours ahead of UTC.</summary>
+    static void ClockAhead(int hours)
+    {
+        Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (hours > 0 ? "-" : "+") + Math.Abs(hours));
+        TimeZoneInfo.ClearCachedData();
+    }
+
+    [Fact]
     public void AdCycle_StandardThenRewardedOfferForOneToFiftyPointsThenInterstitial()
     {
         Scene scene = Play.Returning();
@@ -93,6 +132,30 @@ public class RuleTests
             scene.gameManager.RestartAfterGameOver();
             Scene.Run(2.1f);
         }
+    }
+
+    [Fact]
+    public void AdCycle_DeathsThatSkipItStillCountAndTheNextOddCountShowsTheInterstitial()
+    {
+        Scene scene = Play.Returning(false, ("lastRuneDay", DateTime.Now.Day), ("lastRuneMonth", DateTime.Now.Month),
+            ("obtainedRune1", 1), ("obtainedRune2", 1), ("obtainedRune3", 1));
+        scene.runes.chanceToSpawnRuneIfPossible = 100;
+        int shownBefore = Advertisement.Shown.Count;
+
+        for (int death = 1; death <= 5; death++)
+        {
+            Play.Begin(scene);
+            Scene.Run(0.1f);
+            if (death == 3) Play.Touch(scene, "Runa_03");
+            Play.Touch(scene, "Rock");
+            Scene.Run(1.5f);
+            Assert.Equal(death == 3, scene.PanelsShown().Contains("RuneReward"));
+            scene.gameManager.RestartAfterGameOver();
+            Scene.Run(2.1f);
+        }
+
+        Assert.Equal(1, Advertisement.Shown.Count - shownBefore);
+        Assert.Equal(0, scene.ui.gameOverNumber);
     }
 
     [Fact]
