@@ -73,8 +73,8 @@ public class RuleTests
     public void Runes_CollectedBeforeFiveBelongToThePreviousDay()
     {
         string zone = Environment.GetEnvironmentVariable("TZ");
-        int hour = DateTime.UtcNow.Hour, ahead = -12;
-        while ((hour + ahead + 24) % 24 > 3) ahead++;
+        int ahead = -12;
+        while ((DateTime.UtcNow.Hour + ahead + 24) % 24 > 3) ahead++;
         try
         {
             ClockAhead(ahead);
@@ -88,7 +88,7 @@ public class RuleTests
             Play.Touch(scene, "Runa_03");
             Assert.Equal(1, PlayerPrefs.GetInt("obtainedRune4"));
 
-            ClockAhead(ahead + 5 - (hour + ahead + 24) % 24);
+            ClockAhead(ahead + 5 - DateTime.Now.Hour);
             scene = new Scene(file, 1);
             Engine.Frame(Scene.FrameTime);
             Assert.Equal(new[] { 0, 0, 0, 0 }, scene.runes.obtainedRunes);
