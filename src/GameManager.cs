@@ -43,7 +43,7 @@ public class GameManager : MonoBehaviour
         SignIn();
         // Keeps the screen awake, since play is steered without touching the screen for long
         // stretches.
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         cameraControl = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<CameraControl>();
         uiManager = GameObject.FindGameObjectWithTag("UI").GetComponent<UIManager>();
         tutorial = GameObject.FindGameObjectWithTag("Tutorial").GetComponent<Tutorial>();

@@ -48,8 +48,8 @@ public class Tutorial : MonoBehaviour
     private void Start()
     {
         // A missing key reads as 0, so the tutorial runs on a fresh install.
-        tutorialShown = PlayerPrefs.GetInt("tutorialShown", 0) == 1 ? true : false;
-        secondTutorialShown = PlayerPrefs.GetInt("secondTutorialShown", 0) == 1 ? true : false;
+        tutorialShown = PlayerPrefs.GetInt("tutorialShown", 0) == 1;
+        secondTutorialShown = PlayerPrefs.GetInt("secondTutorialShown", 0) == 1;
         terrainController = GameObject.FindGameObjectWithTag("Terrain").GetComponent<TerrainController>();
         uiManager = GameObject.FindGameObjectWithTag("UI").GetComponent<UIManager>();
 
