@@ -70,8 +70,7 @@ public class RuneController : MonoBehaviour
 
         for (int i = 0; i < obtainedRunes.Length; i++)
         {
-            int auxRuneNum = i + 1;
-            PlayerPrefs.SetInt("obtainedRune" + auxRuneNum, 0);
+            PlayerPrefs.SetInt("obtainedRune" + (i + 1), 0);
             obtainedRunes[i] = 0;
         }
 
@@ -86,8 +85,7 @@ public class RuneController : MonoBehaviour
     {
         for (int i = 0; i < obtainedRunes.Length; i++)
         {
-            int auxRuneNum = i + 1;
-            obtainedRunes[i] = PlayerPrefs.GetInt("obtainedRune" + auxRuneNum, 0);
+            obtainedRunes[i] = PlayerPrefs.GetInt("obtainedRune" + (i + 1), 0);
         }
     }
 
@@ -155,9 +153,8 @@ public class RuneController : MonoBehaviour
                 runeSound.Play();
                 obtainedRunes[i] = 1;
                 
-                int auxRuneNum = i + 1;
                 uiManager.uiRunes[i].SetActive(true);
-                PlayerPrefs.SetInt("obtainedRune" + auxRuneNum, 1);
+                PlayerPrefs.SetInt("obtainedRune" + (i + 1), 1);
 
                 if(CheckForAllRunes())
                 {

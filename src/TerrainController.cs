@@ -487,12 +487,9 @@ public class TerrainController : MonoBehaviour
         return instantiatedObs;
     }
 
-    private void RelocateObstacle(float posX, float posY, GameObject obs)
+    private void RelocateObstacle(float posX, float posY, GameObject objectPooled)
     {
-        //Atribui um objeto a uma variavel temporaria
-        var objectPooled = obs;
-
-        //Muda a posição do objeto da varialvel temporaria
+        //Muda a posição do objeto
         objectPooled.transform.localPosition = new Vector3(posX, posY, 0);
         objectPooled.SetActive(true);
         // Drops the object that was moved, whichever entry it was, and lists it again at the end.
