@@ -43,7 +43,7 @@ public class PlayerController : MonoBehaviour
     public ParticleSystem leftSandParticles;
     ParticleSystem leftBurstParticles;
     public ParticleSystem dieParticles;
-    float auxMouseInput;
+    float lastMouseX;
     public bool bigCurvesAllowed;
 
     //others
@@ -247,9 +247,9 @@ public class PlayerController : MonoBehaviour
         {
             // A pointer jump of more than 10% of the screen width since the previous frame counts
             // as a big curve. Moving left plays the right-side sand.
-            if(Mathf.Abs(auxMouseInput - Input.mousePosition.x) > Screen.width * 0.1f)
+            if(Mathf.Abs(lastMouseX - Input.mousePosition.x) > Screen.width * 0.1f)
             {
-                if(Input.mousePosition.x < auxMouseInput) 
+                if(Input.mousePosition.x < lastMouseX) 
                 {
                     turningAnimNum = -1;
                     rightSandParticles.Play();
@@ -266,7 +266,7 @@ public class PlayerController : MonoBehaviour
             }
 
             // The last x is updated every frame while big curves are allowed.
-            auxMouseInput = Input.mousePosition.x;
+            lastMouseX = Input.mousePosition.x;
         }
     }
 

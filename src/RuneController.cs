@@ -132,11 +132,11 @@ public class RuneController : MonoBehaviour
         {
             if(obtainedRunes[i] == 0)
             {
-                GameObject aux = Instantiate(runePrefab, runeSlot.position, Quaternion.identity);
-                aux.transform.SetParent(runeSlot.parent);
+                GameObject rune = Instantiate(runePrefab, runeSlot.position, Quaternion.identity);
+                rune.transform.SetParent(runeSlot.parent);
 
-                aux.GetComponent<SpriteRenderer>().sprite = runeSprites[i];
-                aux.name = "Runa_" + i.ToString("D2");
+                rune.GetComponent<SpriteRenderer>().sprite = runeSprites[i];
+                rune.name = "Runa_" + i.ToString("D2");
                 Debug.Log("The rune number " + i + " has been spawned.");
                 break;
             }
