@@ -149,7 +149,7 @@ public class PlayerController : MonoBehaviour
         // Pushes along the figure's local down axis. The vertical part is scaled up (10 by
         // default) so the descent dominates.
         Vector3 inclinationForwardVector = transform.rotation * Vector3.down;
-        inclinationForwardVector[1] *= verticalExtraMoveMultiplier;
+        inclinationForwardVector.y *= verticalExtraMoveMultiplier;
 
         // Steering against the current sideways velocity multiplies the sideways push by
         // curveBackSpeed (3), making reversals quicker. Mathf.Sign counts 0 as positive.
