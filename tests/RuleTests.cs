@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on, related cases grouped.
+/// The rules that play rests on, related cases grouped.
 /// </summary>
 public class RuleTests
 {

@@ -6,9 +6,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job, as a player drives the game.
+/// One test for each part of the game, driven as a player drives it.
 /// </summary>
-public class JobTests
+public class GameplayTests
 {
     [Fact]
     public void Launch_SignsInKeepsTheScreenAwakePicksATrackAndShowsTodaysRunes()
